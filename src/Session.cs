@@ -40,6 +40,9 @@ namespace LorveVan {
 				cnn = new NameValueCollection();
 				cnn.Add("Engine", GetProfileSetting("Database", "Engine"));
 				cnn.Add("Password", GetProfileSetting("Database", "Password"));
+				if (cnn["Password"] != null) {
+					cnn["Password"] = Decrypt(cnn["Password"]);
+				}
 				cnn.Add("Dir", GetProfileSetting("Database", "Dir"));
 				if (cnn["Dir"] == null) {
 					cnn["Dir"] = Application.StartupPath;

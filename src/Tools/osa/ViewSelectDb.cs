@@ -311,7 +311,7 @@ namespace LorveVan
 		#region RefreshView:	Fenster aktualisieren
 		public void RefreshView()
 		{
-			if (this.se.DatabaseEngine == DBMS.MSAccess)
+			if (this.se.DatabaseEngine == DBMS.Access)
 			{
 				this.rdbAccess.Checked = true;
 				string strDbDir = this.se.GetProfileSetting("Database", "Dir");

@@ -318,7 +318,7 @@ namespace LorveVan
 			this.gboDb.Text = "";
 			switch (this.se.DatabaseEngine)
 			{
-				case DBMS.MSAccess:
+				case DBMS.Access:
 					this.lblDb.Text = "DataSource: " + this.se.DS.Connection.DataSource;
 					break;
 				default:			// MSSQL:
