@@ -27,6 +27,8 @@ public static class App
 	public static readonly Queue<string> Passwords = new Queue<string>();
 	/// <summary>The texts of the message boxes that the user has answered with their first button.</summary>
 	public static readonly List<string> Messages = new List<string>();
+	/// <summary>What the user does while a message box shows, before answering it.</summary>
+	public static Action<string> OnMessage;
 
 	/// <summary>
 	/// In the test host: runs the calling test again in the program's own process and folder, and gives true.
@@ -124,6 +126,10 @@ public static class App
 			if (form.GetType().Name == "MessageBoxForm")
 			{
 				Messages.Add((string) form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form));
+				if (OnMessage != null)
+				{
+					OnMessage(Messages[Messages.Count - 1]);
+				}
 				form.Controls.OfType<Button>().First().PerformClick();
 				return;
 			}

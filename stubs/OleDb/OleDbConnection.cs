@@ -84,10 +84,9 @@ namespace System.Data.OleDb
 			{
 				throw new OleDbException("The '" + this.Provider + "' provider is not registered on the local machine.", 0);
 			}
-			this.mConnection = new SqliteConnection("Data Source=" + file);
-			this.mConnection.Open();
 			// WAL: one connection may write while others still read, as Jet and SQL Server allow
-			new SqliteCommand("PRAGMA journal_mode=WAL", this.mConnection).ExecuteNonQuery();
+			this.mConnection = new SqliteConnection("Data Source=" + file + ";Journal Mode=WAL");
+			this.mConnection.Open();
 		}
 
 		public void Close()
