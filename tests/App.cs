@@ -56,6 +56,7 @@ public static class App
 		start.EnvironmentVariables["MONO_IOMAP"] = "all";
 		start.EnvironmentVariables["PATH"] = Path.Combine(repository, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH");
 		start.EnvironmentVariables["HOME"] = folder;
+		start.EnvironmentVariables["TMPDIR"] = folder;
 		start.EnvironmentVariables["SQLSERVER_DATA"] = Path.Combine(folder, "sqlserver");
 		using (Process program = Process.Start(start))
 		{
