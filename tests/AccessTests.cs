@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -96,5 +95,34 @@ public class AccessTests
 		Assert.Equal("5|2020-05-14 00:00:00|1899-12-30 08:00:00|1899-12-30 12:30:45", App.Sqlite(destination, "SELECT * FROM Arbeitszeit;"));
 		Assert.Equal("3|2.25", App.Sqlite(destination, "SELECT * FROM Disposition;"));
 		Assert.Equal("1|1||\n1|2|1|1", App.Sqlite(destination, "SELECT * FROM RechnungPos ORDER BY PosNr;"));
+	}
+
+	[Fact]
+	public void TransferDataStopsAtTableThatDestinationLacks()
+	{
+		if (App.Start()) return;
+		App.CreateDb("OpenTime.mdb");
+		string destination = Path.Combine(Environment.CurrentDirectory, "Kopie.mdb");
+		App.CreateDb(destination);
+		App.Sqlite(destination, "DROP TABLE Leistung; INSERT INTO Kosten (ID) VALUES (1); INSERT INTO Arbeitszeit (MitarbeiterID) VALUES (1);");
+		App.Passwords.Enqueue("");
+		string protocol = null;
+
+		Assert.True(App.Run(main =>
+		{
+			App.Click(main, "rdbReplicateDb");
+			App.Click(main, "btnOK");
+			App.OnMessage = text => protocol = App.Find(main, "txtProtocol").Text;
+			App.Type(main, "txtFile", destination);
+			App.Click(main, "btnOK");
+			Assert.Equal("Fehler bei der Datenübertragung", App.View(main).errProvider.GetError(App.Find(main, "txtProtocol")));
+			App.Click(main, "btnClose");
+		}));
+
+		Assert.Equal(new[] {"Bei der Datenübertragung ist ein Fehler aufgetreten."}, App.Messages);
+		Assert.StartsWith("Leistung:\r\n", protocol);
+		Assert.Contains("no such table: Leistung", protocol);
+		Assert.Equal("", App.Sqlite(destination, "SELECT * FROM Kosten;"));
+		Assert.Equal("1|||", App.Sqlite(destination, "SELECT * FROM Arbeitszeit;"));
 	}
 }

@@ -40,11 +40,14 @@ public class StartTests
 	}
 
 	[Fact]
-	public void StartWithoutDatabaseAsksPasswordThenShowsError()
+	public void StartWithoutDatabaseAsksPasswordThenShowsErrorOrEndsOnCancel()
 	{
 		if (App.Start()) return;
+		App.Passwords.Enqueue(null);
 		App.Passwords.Enqueue("geheim");
 
+		Assert.False(App.Run(main => main.Close()));
+		Assert.Empty(App.Messages);
 		Assert.False(App.Run(main => main.Close()));
 
 		Assert.Empty(App.Passwords);
