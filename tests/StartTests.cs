@@ -97,6 +97,7 @@ public class StartTests
 			App.Type(main, "txtConfirmPwd", "geheim");
 			App.Click(main, "btnOK");
 			Assert.Equal(new[] {"Die Kennwörter unterscheiden sich."}, App.Messages);
+			Assert.DoesNotContain("Password", File.ReadAllText("OpenTime.ini"));
 			App.Type(main, "txtConfirmPwd", "Geheim");
 			App.Click(main, "btnOK");
 			App.Click(main, "btnClose");
