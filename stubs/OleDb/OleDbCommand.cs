@@ -39,14 +39,15 @@ namespace System.Data.OleDb
 			return new OleDbDataReader(this.Run<SqliteDataReader>(delegate(SqliteCommand cmd) { return cmd.ExecuteReader(); }));
 		}
 
+		// A command that has run is disposed: SQLite keeps the file of a closed connection open while a command of it lives
 		public int ExecuteNonQuery()
 		{
-			return this.Run<int>(delegate(SqliteCommand cmd) { return cmd.ExecuteNonQuery(); });
+			return this.Run<int>(delegate(SqliteCommand cmd) { using (cmd) { return cmd.ExecuteNonQuery(); } });
 		}
 
 		public object ExecuteScalar()
 		{
-			return this.Run<object>(delegate(SqliteCommand cmd) { return cmd.ExecuteScalar(); });
+			return this.Run<object>(delegate(SqliteCommand cmd) { using (cmd) { return cmd.ExecuteScalar(); } });
 		}
 
 		internal T Run<T>(Func<SqliteCommand, T> execute)
@@ -177,7 +178,7 @@ namespace System.Data.OleDb
 
 		public int Fill(DataSet dataSet)
 		{
-			return this.mSelectCommand.Run<int>(delegate(SqliteCommand cmd) { return new SqliteDataAdapter(cmd).Fill(dataSet); });
+			return this.mSelectCommand.Run<int>(delegate(SqliteCommand cmd) { using (cmd) { return new SqliteDataAdapter(cmd).Fill(dataSet); } });
 		}
 	}
 
