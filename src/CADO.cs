@@ -33,16 +33,21 @@ namespace LorveVan {
 
 			OleDbCommand cmd = Conn.CreateCommand();
 			cmd.CommandText = sSQL;
-			dr = cmd.ExecuteReader();
+			// closing the reader closes its connection
+			dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			return(true);
 		}
 		public bool Execute(string sSQL) {
 			string s = Connection.ConnectionString;
 			Connection.Open();
 			OleDbCommand cmd = new OleDbCommand(sSQL, Connection);
-			cmd.ExecuteNonQuery();
-			Connection.Close();
-			Connection.ConnectionString = s;
+			try {
+				cmd.ExecuteNonQuery();
+			}
+			finally {
+				Connection.Close();
+				Connection.ConnectionString = s;
+			}
 			return(true);
 		}
 		public bool Execute(string sSQL, bool HideMsg) {
@@ -76,9 +81,13 @@ namespace LorveVan {
 			string s = Connection.ConnectionString;
 			Connection.Open();
 			OleDbCommand cmd = new OleDbCommand(sSQL, Connection);
-			obj = cmd.ExecuteScalar();
-			Connection.Close();
-			Connection.ConnectionString = s;
+			try {
+				obj = cmd.ExecuteScalar();
+			}
+			finally {
+				Connection.Close();
+				Connection.ConnectionString = s;
+			}
 			return(obj);
 		}
 		public bool FetchCol(string sSQL, out string[] sValues) {
@@ -89,9 +98,13 @@ namespace LorveVan {
 			OleDbCommand cmd = new OleDbCommand(sSQL, Connection);
 			adapter.SelectCommand = cmd;
 			DataSet dataset = new DataSet();			
-			adapter.Fill(dataset);
-			Connection.Close();
-			Connection.ConnectionString = s;
+			try {
+				adapter.Fill(dataset);
+			}
+			finally {
+				Connection.Close();
+				Connection.ConnectionString = s;
+			}
 			if (dataset.Tables[0].Rows.Count > 0)
 			{
 				sValues = new string[dataset.Tables[0].Rows.Count];

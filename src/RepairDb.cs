@@ -127,6 +127,7 @@ namespace LorveVan {
 				if (dr2.HasRows) {
 					se.DS.Execute("UPDATE Kosten SET ProjektID = " + dr.GetInt32(1) + " WHERE ParentID = " + dr.GetInt32(0) + " AND ProjektID <> " + dr.GetInt32(1));
 				}
+				dr2.Close();
 			}
 			dr.Close();
 		}

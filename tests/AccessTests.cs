@@ -39,6 +39,7 @@ public class AccessTests
 		Assert.Equal("1899-12-30 08:00:00|1899-12-30 12:30:00\n1899-12-30 09:00:00|1899-12-30 17:00:00",
 			App.Sqlite("OpenTime.mdb", "SELECT Von, Bis FROM Arbeitszeit ORDER BY Datum;"));
 		Assert.Equal("10|7\n11|7\n12|7", App.Sqlite("OpenTime.mdb", "SELECT ID, ProjektID FROM Kosten ORDER BY ID;"));
+		Assert.False(App.InUse("OpenTime.mdb"));
 	}
 
 	[Fact]
@@ -95,6 +96,8 @@ public class AccessTests
 		Assert.Equal("5|2020-05-14 00:00:00|1899-12-30 08:00:00|1899-12-30 12:30:45", App.Sqlite(destination, "SELECT * FROM Arbeitszeit;"));
 		Assert.Equal("3|2.25", App.Sqlite(destination, "SELECT * FROM Disposition;"));
 		Assert.Equal("1|1||\n1|2|1|1", App.Sqlite(destination, "SELECT * FROM RechnungPos ORDER BY PosNr;"));
+		Assert.False(App.InUse("OpenTime.mdb"));
+		Assert.False(App.InUse(destination));
 	}
 
 	[Fact]
@@ -124,5 +127,23 @@ public class AccessTests
 		Assert.Contains("no such table: Leistung", protocol);
 		Assert.Equal("", App.Sqlite(destination, "SELECT * FROM Kosten;"));
 		Assert.Equal("1|||", App.Sqlite(destination, "SELECT * FROM Arbeitszeit;"));
+
+		// the destination's Leistung lacks a column that a row of the source fills
+		App.Sqlite(destination, "CREATE TABLE Leistung (MitarbeiterID INT, ProjektID INT, Datum DATETIME, Von DATETIME);");
+		App.Sqlite("OpenTime.mdb", "INSERT INTO Leistung VALUES (1, 0, '2020-05-14 00:00:00', '1899-12-30 08:00:00', '1899-12-30 09:00:00');");
+		App.Passwords.Enqueue("");
+		Assert.True(App.Run(main =>
+		{
+			App.Click(main, "rdbReplicateDb");
+			App.Click(main, "btnOK");
+			App.OnMessage = text => protocol = App.Find(main, "txtProtocol").Text;
+			App.Type(main, "txtFile", destination);
+			App.Click(main, "btnOK");
+			App.Click(main, "btnClose");
+		}));
+
+		Assert.Equal("Bei der Datenübertragung ist ein Fehler aufgetreten.", App.Messages[1]);
+		Assert.Contains("table Leistung has no column named Bis", protocol);
+		Assert.False(App.InUse("OpenTime.mdb"));
 	}
 }

@@ -206,6 +206,15 @@ public static class App
 		}
 	}
 
+	/// <summary>
+	/// Whether the program still holds a connection open on a database file: the stand-in opens it in WAL mode,
+	/// and SQLite removes the file's -wal beside it when its last connection closes.
+	/// </summary>
+	public static bool InUse(string file)
+	{
+		return File.Exists(file + "-wal");
+	}
+
 	/// <summary>Makes an OpenTime database from src/SqlOT160.sql, as the README does.</summary>
 	public static void CreateDb(string file)
 	{

@@ -53,6 +53,13 @@ public class StartTests
 		Assert.Empty(App.Passwords);
 		Assert.Equal(new[] {"Could not find file 'OpenTime.mdb'."}, App.Messages);
 		Assert.False(File.Exists("OpenTime.mdb"));
+
+		// a database that is not OpenTime's
+		App.Sqlite("OpenTime.mdb", "CREATE TABLE Cfg (Name VARCHAR(50), Txt VARCHAR(255));");
+		App.Passwords.Enqueue("geheim");
+		Assert.False(App.Run(main => main.Close()));
+		Assert.EndsWith("no such table: Mitarbeiter", App.Messages[1]);
+		Assert.False(App.InUse("OpenTime.mdb"));
 	}
 
 	[Fact]

@@ -228,6 +228,7 @@ namespace LorveVan
 						+ " WHERE ParentID = " + rdr.GetInt32(0)
 						+ " AND ProjektID <> " + rdr.GetInt32(1));
 				}
+				rdr1.Close();
 			}
 			rdr.Close();
 		}

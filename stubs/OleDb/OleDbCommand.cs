@@ -34,9 +34,9 @@ namespace System.Data.OleDb
 			}
 		}
 
-		public OleDbDataReader ExecuteReader()
+		public OleDbDataReader ExecuteReader(CommandBehavior behavior)
 		{
-			return new OleDbDataReader(this.Run<SqliteDataReader>(delegate(SqliteCommand cmd) { return cmd.ExecuteReader(); }));
+			return new OleDbDataReader(this.Run<SqliteDataReader>(delegate(SqliteCommand cmd) { return cmd.ExecuteReader(behavior); }));
 		}
 
 		// A command that has run is disposed: SQLite keeps the file of a closed connection open while a command of it lives

@@ -178,6 +178,7 @@ namespace LorveVan
 				PrintState(t.Name+":");
 
 				int cnt=0;
+				OleDbDataReader r=null;
 				try
 				{
 					if (t.ConstraintName!=null && t.ConstraintBez!=null)
@@ -188,7 +189,6 @@ namespace LorveVan
 					cnt=0;
 					
 					string selSql="SELECT * FROM "+t.Name+t.AddSQL;
-					OleDbDataReader r;
 					mSrcDS.OpenResultset(selSql,out r);
 					
 					string sNames=TKLib.ConcatFieldNames(r,mDstDS.Connection.Provider!="MSDAORA.1");
@@ -228,6 +228,8 @@ namespace LorveVan
 				{
 					PrintState(ex.Message);
 					tr.Rollback();
+					if (r!=null)
+						r.Close();
 					
 					return false;
 				}
