@@ -69,6 +69,18 @@ namespace LorveVan
 					{
 						s = DS.SQLNumValue(dr.GetDouble(i));
 					}
+					else if (type == typeof(float))
+					{
+						s = DS.SQLNumValue(dr.GetFloat(i));
+					}
+					else if (type == typeof(decimal))
+					{
+						s = DS.SQLNumValue(dr.GetDecimal(i));
+					}
+					else if (type == typeof(System.Int64))
+					{
+						s = DS.SQLNumValue(dr.GetInt64(i));
+					}
 					else if (type == typeof(Byte))
 					{
 						s = DS.SQLNumValue(dr.GetByte(i));

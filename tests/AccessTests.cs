@@ -49,7 +49,8 @@ public class AccessTests
 		App.CreateDb("OpenTime.mdb");
 		App.Sqlite("OpenTime.mdb",
 			"ALTER TABLE Mitarbeiter ADD User1 VARCHAR(255); ALTER TABLE Mitarbeiter ADD User2 DATETIME;" +
-			"ALTER TABLE Projekt ADD User1 FLOAT;" +
+			"ALTER TABLE Projekt ADD User1 FLOAT; ALTER TABLE Kosten ADD Betrag MONEY; ALTER TABLE Kosten ADD Menge REAL; ALTER TABLE Kosten ADD Beleg BIGINT;" +
+			"INSERT INTO Kosten VALUES (1, NULL, 2, 5, 7, 12.5, 1.5, 9000000000);" +
 			"INSERT INTO Cfg VALUES ('BenutzerdefMAFelder', '0Kürzel|5Eintritt|'), ('BenutzerdefProjektFelder', '1Budget|'), ('Firma', 'O''Brien & Co');" +
 			"INSERT INTO Mitarbeiter (ID, ParentID, Typ, Aktiv, Sprache, PredID, User1, User2) VALUES (5, 0, 3, 1, 2, NULL, 'd''Arc', '2019-03-14 00:00:00');" +
 			"INSERT INTO Projekt (ID, ParentID, Typ, SonderprojektTyp, Abgeschlossen, User1) VALUES (7, 0, 1, 0, 0, 1234.5);" +
@@ -60,6 +61,7 @@ public class AccessTests
 		string destination = Path.Combine(Environment.CurrentDirectory, "Ziel", "Kopie.mdb");
 		App.CreateDb(destination);
 		App.Sqlite(destination, "ALTER TABLE Mitarbeiter ADD User1 FLOAT; ALTER TABLE Mitarbeiter ADD User7 VARCHAR(20);" +
+			"ALTER TABLE Kosten ADD Betrag MONEY; ALTER TABLE Kosten ADD Menge REAL; ALTER TABLE Kosten ADD Beleg BIGINT;" +
 			"INSERT INTO Mitarbeiter (ID, ParentID) VALUES (9, 0); INSERT INTO Disposition VALUES (4, 1);");
 		App.Passwords.Enqueue("geheim");
 		string protocol = null;
@@ -96,6 +98,7 @@ public class AccessTests
 		Assert.Equal("5|2020-05-14 00:00:00|1899-12-30 08:00:00|1899-12-30 12:30:45", App.Sqlite(destination, "SELECT * FROM Arbeitszeit;"));
 		Assert.Equal("3|2.25", App.Sqlite(destination, "SELECT * FROM Disposition;"));
 		Assert.Equal("1|1||\n1|2|1|1", App.Sqlite(destination, "SELECT * FROM RechnungPos ORDER BY PosNr;"));
+		Assert.Equal("1||2|5|7|12.5|1.5|9000000000", App.Sqlite(destination, "SELECT * FROM Kosten;"));
 		Assert.False(App.InUse("OpenTime.mdb"));
 		Assert.False(App.InUse(destination));
 	}

@@ -108,7 +108,8 @@ namespace System.Data.OleDb
 			return this.mReader.GetName(i);
 		}
 
-		// The type that the column declares (SMALLINT Int16, INT Int32, FLOAT Double, DATETIME DateTime, VARCHAR String)
+		// The type that the column declares (SMALLINT Int16, INT Int32, BIGINT Int64, FLOAT Double, REAL Single, MONEY and
+		// DECIMAL Decimal, DATETIME DateTime, VARCHAR String)
 		public Type GetFieldType(int i)
 		{
 			return this.mReader.GetFieldType(i);
@@ -142,6 +143,21 @@ namespace System.Data.OleDb
 		public double GetDouble(int i)
 		{
 			return this.mReader.GetDouble(i);
+		}
+
+		public float GetFloat(int i)
+		{
+			return this.mReader.GetFloat(i);
+		}
+
+		public decimal GetDecimal(int i)
+		{
+			return this.mReader.GetDecimal(i);
+		}
+
+		public long GetInt64(int i)
+		{
+			return this.mReader.GetInt64(i);
 		}
 
 		public byte GetByte(int i)
