@@ -159,9 +159,9 @@ namespace LorveVan
 				lblFile.Text = "Backup:";
 				btnBack.Text = "< Back";
 				btnOK.Text = "Execute";
-				mMsgText = "";
-				mMsgErrText = "";
-				mErrText = "";
+				mMsgText = "The backup of the OpenTime database has been completed successfully.";
+				mMsgErrText = "The given file could not be created (replaced).\r\nPlease check the file name.";
+				mErrText = "not found";
 			}
 			else
 			{
@@ -298,10 +298,21 @@ namespace LorveVan
 			if (sFile.Trim() != "")
 			{
 				FileInfo fInfo;
-				fInfo = new FileInfo(sFile);
-				if (fInfo.Directory.Exists && fInfo.Extension == ".bak")
+				try
 				{
-					r = true;
+					fInfo = new FileInfo(sFile);
+					if (fInfo.Directory.Exists && string.Compare(fInfo.Extension, ".bak", true) == 0)
+					{
+						r = true;
+					}
+				}
+				catch (ArgumentException)
+				{
+					// Zeichen, die in Dateinamen nicht erlaubt sind
+				}
+				catch (NotSupportedException)
+				{
+					// Doppelpunkt innerhalb des Pfads
 				}
 			}
 			if (!r)

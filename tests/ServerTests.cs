@@ -135,6 +135,22 @@ public class ServerTests
 		Assert.Equal(App.Messages[0], App.Messages[1]);
 		Assert.Equal("Die Sicherung der OpenTime-Datenbank wurde erfolgreich abgeschlossen.", App.Messages[2]);
 		Assert.Equal("0\n7", App.Sqlite(backup, "SELECT ID FROM Projekt ORDER BY ID;"));
+
+		App.Sqlite(server, "UPDATE Mitarbeiter SET Sprache = 2 WHERE ID = 1;");
+		Assert.True(App.Run(main =>
+		{
+			App.Click(main, "rdbBackupDb");
+			App.Click(main, "btnOK");
+			App.Type(main, "txtFile", Path.Combine(Environment.CurrentDirectory, "OpenTime.sik"));
+			App.Click(main, "btnOK");
+			Assert.Equal("not found", App.View(main).errProvider.GetError(App.Find(main, "btnSelectFile")));
+			App.Type(main, "txtFile", backup);
+			App.Click(main, "btnOK");
+			App.Click(main, "btnClose");
+		}));
+
+		Assert.StartsWith("The given file could not be created (replaced).", App.Messages[3]);
+		Assert.Equal("The backup of the OpenTime database has been completed successfully.", App.Messages[4]);
 	}
 
 	[Fact]
