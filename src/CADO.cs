@@ -3,6 +3,7 @@ using System.Resources;
 using System.Windows.Forms;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 
 namespace LorveVan {
 	public class CADO
@@ -127,7 +128,7 @@ namespace LorveVan {
 			}
 			else if (Connection.Provider == "MSDAORA.1") {
 				// Oracle
-				return "TO_DATE('" + dDate.ToString("d") + "', 'DD.MM.YYYY')";
+				return "TO_DATE('" + dDate.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture) + "', 'DD.MM.YYYY')";
 			}
 			else {
 				// SQL Server
@@ -141,7 +142,7 @@ namespace LorveVan {
 			}
 			else if (Connection.Provider == "MSDAORA.1") {
 				// Oracle
-				return "TO_DATE('" + dDate.ToString("G") + "', 'DD.MM.YYYY HH24:MI:SS')";
+				return "TO_DATE('" + dDate.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "', 'DD.MM.YYYY HH24:MI:SS')";
 			}
 			else {
 				// SQL Server

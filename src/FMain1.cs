@@ -110,6 +110,7 @@ namespace LorveVan
 					return;
 				}
 				session.DatabasePassword = fPassword.Password;
+				fPassword.Dispose();
 				if (!session.Initialize(out error))
 				{
 					MessageBox.Show(error, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);

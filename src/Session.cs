@@ -187,6 +187,7 @@ namespace LorveVan {
 				nvc = new NameValueCollection();
 				if (section == "Database") {
 					nvc.Add("Engine", ini.GetValue(section, "Engine"));
+					nvc.Add("OfflinePath", ini.GetValue(section, "OfflinePath"));
 				}
 			}
 			else

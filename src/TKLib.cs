@@ -117,13 +117,17 @@ namespace LorveVan
 
 			key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Evlevel\" + AppName + @"\" + Section);
 			key.SetValue(Key, Setting);
+			key.Close();
 		}
 		public static string GetSetting(string AppName, string Section, string Key, string Default)
 		{
 			Microsoft.Win32.RegistryKey key;
+			string result;
 
 			key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Evlevel\" + AppName + @"\" + Section);
-			return(key.GetValue(Key, Default).ToString());
+			result = key.GetValue(Key, Default).ToString();
+			key.Close();
+			return(result);
 		}
 		public static string FullPath(string sDir, string sFile) {
 			if (sDir == null) {
@@ -174,16 +178,14 @@ namespace LorveVan
 			p.StartInfo.UseShellExecute = false;
 			p.StartInfo.RedirectStandardError = true;
 			p.Start();
+			// read the error output before waiting, else sqlcmd blocks on a full pipe
+			string err = p.StandardError.ReadToEnd();
 			p.WaitForExit();
 			if (p.ExitCode == 0) {
 				return true;
 			}
 			else {
-				StreamReader err;
-
-				err = p.StandardError;
-				MessageBox.Show(err.ReadToEnd(), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				err.Close();
+				MessageBox.Show(err, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 			return false;
 		}
@@ -204,6 +206,7 @@ namespace LorveVan
 					result += s;
 				}
 			}
+			sr.Close();
 			return result;
 		}
 		public static bool CheckConnection(string FileName, string password) {

@@ -236,6 +236,8 @@ namespace LorveVan
 			sqlPs.StartInfo.UseShellExecute = false;
 			sqlPs.StartInfo.RedirectStandardError = true;
 			sqlPs.Start();
+			// Fehlerausgabe vor dem Warten lesen, sonst blockiert sqlcmd bei vollem Puffer
+			string sErr = sqlPs.StandardError.ReadToEnd();
 			sqlPs.WaitForExit();
 			if (sqlPs.ExitCode == 0)
 			{
@@ -243,9 +245,7 @@ namespace LorveVan
 			}
 			else
 			{
-				StreamReader sr = sqlPs.StandardError;
-				MessageBox.Show(sr.ReadToEnd(), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				sr.Close();
+				MessageBox.Show(sErr, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return false;
 			}			
 		}

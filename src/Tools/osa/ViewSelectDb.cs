@@ -250,6 +250,7 @@ namespace LorveVan
 						bChanged = true;
 					}
 				}
+				fPassword.Dispose();
 			}
 			else
 			{
@@ -269,6 +270,7 @@ namespace LorveVan
 		private void Clear()
 		{
 			this.txtFile.Text = "";
+			this.errProvider.SetError(this.txtFile, "");
 			this.errProvider.SetError(this.btnSelectFile, "");
 			this.errProvider.SetError(this.rdbUdl, "");
 		}
