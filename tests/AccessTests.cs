@@ -112,6 +112,7 @@ public class AccessTests
 		App.CreateDb(destination);
 		App.Sqlite(destination, "DROP TABLE Leistung; INSERT INTO Kosten (ID) VALUES (1); INSERT INTO Arbeitszeit (MitarbeiterID) VALUES (1);");
 		App.Passwords.Enqueue("");
+		App.Passwords.Enqueue("");
 		string protocol = null;
 
 		Assert.True(App.Run(main =>
@@ -122,30 +123,19 @@ public class AccessTests
 			App.Type(main, "txtFile", destination);
 			App.Click(main, "btnOK");
 			Assert.Equal("Fehler bei der Datenübertragung", App.View(main).errProvider.GetError(App.Find(main, "txtProtocol")));
-			App.Click(main, "btnClose");
-		}));
+			Assert.StartsWith("Leistung:\r\n", protocol);
+			Assert.Contains("no such table: Leistung", protocol);
+			Assert.Equal("", App.Sqlite(destination, "SELECT * FROM Kosten;"));
+			Assert.Equal("1|||", App.Sqlite(destination, "SELECT * FROM Arbeitszeit;"));
 
-		Assert.Equal(new[] {"Bei der Datenübertragung ist ein Fehler aufgetreten."}, App.Messages);
-		Assert.StartsWith("Leistung:\r\n", protocol);
-		Assert.Contains("no such table: Leistung", protocol);
-		Assert.Equal("", App.Sqlite(destination, "SELECT * FROM Kosten;"));
-		Assert.Equal("1|||", App.Sqlite(destination, "SELECT * FROM Arbeitszeit;"));
-
-		// the destination's Leistung lacks a column that a row of the source fills
-		App.Sqlite(destination, "CREATE TABLE Leistung (MitarbeiterID INT, ProjektID INT, Datum DATETIME, Von DATETIME);");
-		App.Sqlite("OpenTime.mdb", "INSERT INTO Leistung VALUES (1, 0, '2020-05-14 00:00:00', '1899-12-30 08:00:00', '1899-12-30 09:00:00');");
-		App.Passwords.Enqueue("");
-		Assert.True(App.Run(main =>
-		{
-			App.Click(main, "rdbReplicateDb");
-			App.Click(main, "btnOK");
-			App.OnMessage = text => protocol = App.Find(main, "txtProtocol").Text;
-			App.Type(main, "txtFile", destination);
+			// the destination gets a Leistung that lacks a column which a row of the source fills; the user tries again
+			App.Sqlite(destination, "CREATE TABLE Leistung (MitarbeiterID INT, ProjektID INT, Datum DATETIME, Von DATETIME);");
+			App.Sqlite("OpenTime.mdb", "INSERT INTO Leistung VALUES (1, 0, '2020-05-14 00:00:00', '1899-12-30 08:00:00', '1899-12-30 09:00:00');");
 			App.Click(main, "btnOK");
 			App.Click(main, "btnClose");
 		}));
 
-		Assert.Equal("Bei der Datenübertragung ist ein Fehler aufgetreten.", App.Messages[1]);
+		Assert.Equal(new[] {"Bei der Datenübertragung ist ein Fehler aufgetreten.", "Bei der Datenübertragung ist ein Fehler aufgetreten."}, App.Messages);
 		Assert.Contains("table Leistung has no column named Bis", protocol);
 		Assert.False(App.InUse("OpenTime.mdb"));
 	}
