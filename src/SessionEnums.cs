@@ -1,5 +1,3 @@
-using System.IO.Ports;
-using System.Security.Cryptography;
 using System.Windows.Forms;
 
 namespace LorveVan
