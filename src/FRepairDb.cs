@@ -112,7 +112,7 @@ namespace LorveVan
 		{
 			pbrRepairDb.Value = 0;
 			pbrRepairDb.Maximum = 1;
-			string ErrorString;
+			string MessageString;
 			string SQLString = "UPDATE Projekt SET SonderprojektTyp = 0 WHERE Typ <> 5";
 			se.DS.Execute(SQLString);
 			pbrRepairDb.Value++;
@@ -162,8 +162,8 @@ namespace LorveVan
 				+ " INNER JOIN MitarbeiterZeitraum ON MitarbeiterZeitraum.MitarbeiterID = Mitarbeiter.ID"
 				+ " WHERE Mitarbeiter.Typ <> 3)";
 			se.DS.Execute(SQLString);
-			ErrorString = "Die Datenbank wurde geprüft.";
-			MessageBox.Show(ErrorString, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			MessageString = "Die Datenbank wurde geprüft.";
+			MessageBox.Show(MessageString, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 			return true;
 		}
 		// -------------------------------------------------------------------------
@@ -424,36 +424,36 @@ namespace LorveVan
 			string Msg = "";
 			string MsgTitle = "";
 			string MsgReference, MsgReferenceTitle;
-			string MsgLeft, MsgLeftTitle, MsgRight, MsgRightTitle, MsgCaption, MsgCaptionTitle;
+			string MsgNotFound, MsgNotFoundTitle, MsgConnect, MsgConnectTitle, MsgTransfer, MsgTransferTitle;
 			Control prompt = this.btnSelectFile;
 			if(se.Language == Language.English)
 			{
 				Msg = "The data has been successfully transferred.";
-				MsgLeft = "The file '" + txtFile.Text + "' is not found.\r\n" + "Please check the file name.";
-				MsgLeftTitle = "Not found";
+				MsgNotFound = "The file '" + txtFile.Text + "' is not found.\r\n" + "Please check the file name.";
+				MsgNotFoundTitle = "Not found";
 				MsgReference = "The file '" + txtFile.Text + "' references the current database.\r\n" + "Please select a different file.";
 				MsgReferenceTitle = "references the current database.";
-				MsgCaption = "An error occurred transferring the data.";
-				MsgCaptionTitle = "Data Transfer Error";
-				MsgRight = "An error occurred connecting the database.";
-				MsgRightTitle = "Connect Error";
+				MsgTransfer = "An error occurred transferring the data.";
+				MsgTransferTitle = "Data Transfer Error";
+				MsgConnect = "An error occurred connecting the database.";
+				MsgConnectTitle = "Connect Error";
 			}
 			else
 			{
 				Msg = "Die Daten wurden erfolgreich übertragen.";
-				MsgLeft = "Die Datei '" + txtFile.Text + "' konnte nicht gefunden werden.\r\n" + "Bitte überprüfen Sie, ob der Dateiname richtig ist.";
-				MsgLeftTitle = "Nicht gefunden";
+				MsgNotFound = "Die Datei '" + txtFile.Text + "' konnte nicht gefunden werden.\r\n" + "Bitte überprüfen Sie, ob der Dateiname richtig ist.";
+				MsgNotFoundTitle = "Nicht gefunden";
 				MsgReference = "Die Datei '" + txtFile.Text + "' verweist auf die aktuelle Datenbank.\r\n" + "Bitte wählen Sie eine andere Datei.";
 				MsgReferenceTitle = "verweist auf die aktuelle Datenbank.";
-				MsgCaption = "Bei der Datenübertragung ist ein Fehler aufgetreten.";
-				MsgCaptionTitle = "Fehler bei der Datenübertragung";
-				MsgRight = "Bei der Datenbankverbindung ist ein Fehler aufgetreten.";
-				MsgRightTitle = "Fehler bei der Datenbankverbindung";
+				MsgTransfer = "Bei der Datenübertragung ist ein Fehler aufgetreten.";
+				MsgTransferTitle = "Fehler bei der Datenübertragung";
+				MsgConnect = "Bei der Datenbankverbindung ist ein Fehler aufgetreten.";
+				MsgConnectTitle = "Fehler bei der Datenbankverbindung";
 			}
 			if(txtFile.Text.Trim() == "")
 			{
-				Msg = MsgLeft;
-				MsgTitle = MsgLeftTitle;
+				Msg = MsgNotFound;
+				MsgTitle = MsgNotFoundTitle;
 			}
 			else
 			{
@@ -472,8 +472,8 @@ namespace LorveVan
 				}
 				else
 				{
-					Msg = MsgLeft;
-					MsgTitle = MsgLeftTitle;
+					Msg = MsgNotFound;
+					MsgTitle = MsgNotFoundTitle;
 				}
 			}
 			if(MsgTitle == "")
@@ -488,15 +488,15 @@ namespace LorveVan
 						ReplicateDb Replication = new ReplicateDb(se.DS, dsDest, txtProtocol);
 						if(Replication.Replicate() == false)
 						{
-							Msg = MsgCaption;
-							MsgTitle = MsgCaptionTitle;
+							Msg = MsgTransfer;
+							MsgTitle = MsgTransferTitle;
 							prompt = txtProtocol;
 						}
 					}
 					else
 					{
-						Msg = MsgRight;
-						MsgTitle = MsgRightTitle;
+						Msg = MsgConnect;
+						MsgTitle = MsgConnectTitle;
 						prompt = this.btnSelectFile;
 					}
 				}
@@ -536,15 +536,15 @@ namespace LorveVan
 		// -------------------------------------------------------------------------
 		private void btnSelectFile_Click(object sender, System.EventArgs e)
 		{
-			string DatabaseProviders;
+			string ProtocolText;
 			switch(se.Language)
 			{
 				case Language.English:
 					ofdOpenFile.Filter = "Data link files (*.udl)|*.udl|Microsoft Access (*.mdb)|*.mdb";
-					DatabaseProviders = "Database:";
+					ProtocolText = "Database:";
 					break;
 				default:
-					DatabaseProviders = "Datenbank:";
+					ProtocolText = "Datenbank:";
 					ofdOpenFile.Filter = "Datenverknüpfungsdateien (*.udl)|*.udl|Access-Datenbanken (*.mdb)|*.mdb";
 					break;
 			}
@@ -554,16 +554,16 @@ namespace LorveVan
 				return;
 			}
 			txtFile.Text = ofdOpenFile.FileName;
-			DatabaseProviders += "\r\n";
+			ProtocolText += "\r\n";
 			if(new FileInfo(txtFile.Text).Extension == ".udl")
 			{
-				DatabaseProviders += TKLib.UdlFileConnectionString(txtFile.Text);
+				ProtocolText += TKLib.UdlFileConnectionString(txtFile.Text);
 			}
 			else
 			{
-				DatabaseProviders += "Access";
+				ProtocolText += "Access";
 			}
-			txtProtocol.Text = DatabaseProviders + "\r\n";
+			txtProtocol.Text = ProtocolText + "\r\n";
 		}
 		// -------------------------------------------------------------------------
 		private void btnBack_Click(object sender, System.EventArgs e)

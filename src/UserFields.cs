@@ -24,7 +24,7 @@ namespace LorveVan
 		{
 			public int ID;
 			public UFType Type;
-			public byte Syze;
+			public byte Size;
 		}
 
 		private CADO mDstDS;

@@ -192,7 +192,7 @@ namespace LorveVan
 		#region SelectDb:			Datenbankverbindung ändern
 		public bool SelectDb()
 		{
-			string strUdlCs;		//	Dateiname mit Pfad
+			string strFileName;		//	Dateiname mit Pfad
 			string strCaption;
 			string strMsg;			//	Meldung: Verbindungsdaten geändert
 			Control control;
@@ -205,13 +205,13 @@ namespace LorveVan
 
 			if (control.GetType() == typeof(RadioButton))
 			{
-				strUdlCs = Application.StartupPath + "\\OpenTime.udl";
+				strFileName = Application.StartupPath + "\\OpenTime.udl";
 			}
 			else
 			{
-				strUdlCs = ((TextBox)control).Text.Trim();
-				if (strUdlCs == "")
-					strUdlCs = Application.StartupPath + "\\OpenTime.mdb";
+				strFileName = ((TextBox)control).Text.Trim();
+				if (strFileName == "")
+					strFileName = Application.StartupPath + "\\OpenTime.mdb";
 			}
 
 			Language Language = this.se.Language;
@@ -226,7 +226,7 @@ namespace LorveVan
 				strMsg = "Die Verbindungsdaten für OpenTime wurden geändert.";
 				strCaption = "Nicht gefunden";
 			}
-			FileInfo dbNew = new FileInfo(strUdlCs);
+			FileInfo dbNew = new FileInfo(strFileName);
 			if (dbNew.Exists)
 			{
                 FPassword fPassword = new FPassword();
@@ -234,7 +234,7 @@ namespace LorveVan
 				fPassword.ShowDialog();
 				if (fPassword.DialogResult == DialogResult.OK)
 				{
-					if (TKLib.CheckConnection(strUdlCs, fPassword.Password))
+					if (TKLib.CheckConnection(strFileName, fPassword.Password))
 					{
 						if (dbNew.Extension == ".mdb")
 						{
@@ -256,9 +256,9 @@ namespace LorveVan
 			{
 				Language Language2 = this.se.Language;
 				if (Language2 == Language.English)
-					strMsg = "The file '" + strUdlCs + "' is not found." + "\r\nPlease check the file name.";
+					strMsg = "The file '" + strFileName + "' is not found." + "\r\nPlease check the file name.";
 				else
-					strMsg = "Die Datei '" + strUdlCs + "' konnte nicht gefunden werden." + "\r\nBitte überprüfen Sie, ob der Dateiname richtig ist.";
+					strMsg = "Die Datei '" + strFileName + "' konnte nicht gefunden werden." + "\r\nBitte überprüfen Sie, ob der Dateiname richtig ist.";
 				MessageBox.Show(strMsg, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				this.errProvider.SetError(control, strCaption);
 			}

@@ -81,7 +81,7 @@ namespace LorveVan
 			this.rdbWritePwd.Size = new System.Drawing.Size(320, 20);
 			this.rdbWritePwd.TabIndex = 9;
 			this.rdbWritePwd.Text = "rdbWritePwd";
-			this.rdbWritePwd.Click += new System.EventHandler(this.rdbWriteKey_Click);
+			this.rdbWritePwd.Click += new System.EventHandler(this.rdbStep_Click);
 			// 
 			// rdbRepairDb
 			// 
@@ -91,7 +91,7 @@ namespace LorveVan
 			this.rdbRepairDb.Size = new System.Drawing.Size(320, 20);
 			this.rdbRepairDb.TabIndex = 16;
 			this.rdbRepairDb.Text = "rdbRepairDb";
-			this.rdbRepairDb.Click += new System.EventHandler(this.rdbWriteKey_Click);
+			this.rdbRepairDb.Click += new System.EventHandler(this.rdbStep_Click);
 			// 
 			// rdbSelectDb
 			// 
@@ -101,7 +101,7 @@ namespace LorveVan
 			this.rdbSelectDb.Size = new System.Drawing.Size(320, 20);
 			this.rdbSelectDb.TabIndex = 15;
 			this.rdbSelectDb.Text = "rdbSelectDb";
-			this.rdbSelectDb.Click += new System.EventHandler(this.rdbWriteKey_Click);
+			this.rdbSelectDb.Click += new System.EventHandler(this.rdbStep_Click);
 			// 
 			// rdbBackupDbTiming
 			// 
@@ -111,7 +111,7 @@ namespace LorveVan
 			this.rdbBackupDbTiming.Size = new System.Drawing.Size(320, 20);
 			this.rdbBackupDbTiming.TabIndex = 13;
 			this.rdbBackupDbTiming.Text = "rdbBackupDbTiming";
-			this.rdbBackupDbTiming.Click += new System.EventHandler(this.rdbWriteKey_Click);
+			this.rdbBackupDbTiming.Click += new System.EventHandler(this.rdbStep_Click);
 			// 
 			// rdbBackupDb
 			// 
@@ -121,7 +121,7 @@ namespace LorveVan
 			this.rdbBackupDb.Size = new System.Drawing.Size(320, 20);
 			this.rdbBackupDb.TabIndex = 12;
 			this.rdbBackupDb.Text = "rdbBackupDb";
-			this.rdbBackupDb.Click += new System.EventHandler(this.rdbWriteKey_Click);
+			this.rdbBackupDb.Click += new System.EventHandler(this.rdbStep_Click);
 			// 
 			// rdbCreateDb
 			// 
@@ -131,7 +131,7 @@ namespace LorveVan
 			this.rdbCreateDb.Size = new System.Drawing.Size(320, 20);
 			this.rdbCreateDb.TabIndex = 11;
 			this.rdbCreateDb.Text = "rdbCreateDb";
-			this.rdbCreateDb.Click += new System.EventHandler(this.rdbWriteKey_Click);
+			this.rdbCreateDb.Click += new System.EventHandler(this.rdbStep_Click);
 			// 
 			// rdbReplicateDb
 			// 
@@ -141,7 +141,7 @@ namespace LorveVan
 			this.rdbReplicateDb.Size = new System.Drawing.Size(320, 20);
 			this.rdbReplicateDb.TabIndex = 10;
 			this.rdbReplicateDb.Text = "rdbReplicateDb";
-			this.rdbReplicateDb.Click += new System.EventHandler(this.rdbWriteKey_Click);
+			this.rdbReplicateDb.Click += new System.EventHandler(this.rdbStep_Click);
 			// 
 			// rdbWriteKey
 			// 
@@ -151,7 +151,7 @@ namespace LorveVan
 			this.rdbWriteKey.Size = new System.Drawing.Size(320, 20);
 			this.rdbWriteKey.TabIndex = 14;
 			this.rdbWriteKey.Text = "rdbWriteKey";
-			this.rdbWriteKey.Click += new System.EventHandler(this.rdbWriteKey_Click);
+			this.rdbWriteKey.Click += new System.EventHandler(this.rdbStep_Click);
 			// 
 			// ViewStart
 			// 
@@ -282,7 +282,7 @@ namespace LorveVan
 			rdbBackupDb.Checked = (rdbBackupDb.Checked && rdbBackupDb.Enabled);
 		}
 		#endregion
-		private void rdbWriteKey_Click(object sender, System.EventArgs e)
+		private void rdbStep_Click(object sender, System.EventArgs e)
 		{
 			this.SetNextStep();
 			this.EnableTools();
