@@ -117,7 +117,7 @@ namespace LorveVan
 			se.DS.Execute(SQLString);
 			pbrRepairDb.Value++;
 			SQLString = "UPDATE Projekt SET SonderprojektTyp = 1 "
-				+ "WHERE ID = " + (-4);
+				+ "WHERE ID = " + (int) SonderprojektID.Zeitausgleich;
 			se.DS.Execute(SQLString);
 			SQLString = "UPDATE Mitarbeiter SET ParentID = 0 WHERE ParentID = ID";
 			se.DS.Execute(SQLString);

@@ -26,7 +26,7 @@ namespace LorveVan {
 			se.DS.Execute(sSQL);
 			mProgressBar.Value += 1;
 
-			sSQL = "UPDATE Projekt SET SonderprojektTyp = 1 WHERE ID = -4";
+			sSQL = "UPDATE Projekt SET SonderprojektTyp = 1 WHERE ID = " + (int) SonderprojektID.Zeitausgleich;
 			se.DS.Execute(sSQL);
 
 			sSQL = "UPDATE Mitarbeiter SET ParentID = 0 WHERE ParentID = ID";
