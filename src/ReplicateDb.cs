@@ -186,8 +186,6 @@ namespace LorveVan
 						string sql="ALTER TABLE "+t.Name+" DROP CONSTRAINT "+t.ConstraintName;
 						mDstDS.Execute(sql,tr);
 					}
-					cnt=0;
-					
 					string selSql="SELECT * FROM "+t.Name+t.AddSQL;
 					mSrcDS.OpenResultset(selSql,out r);
 					
@@ -245,7 +243,6 @@ namespace LorveVan
 		private string ReplaceFieldNames(string sFieldNames,bool bDstDBEngineOracle)
 		{
 			string ret=sFieldNames;
-			ret=sFieldNames;
 			if(bDstDBEngineOracle)
 			{
 				ret=ret.Replace("Language","LANGUAGE");

@@ -67,11 +67,10 @@ namespace LorveVan
 
 				foreach(string s in sAr)
 				{
-					sql=s;
-					if (sql.Length>0)
+					if (s.Length>0)
 					{
 						uf=new UserField();
-						uf.Type=(UFType)int.Parse(sql.Remove(1,sql.Length-1));
+						uf.Type=(UFType)int.Parse(s.Remove(1,s.Length-1));
 						mUserFields.Add(uf);
 					}
 				}

@@ -172,7 +172,7 @@ namespace LorveVan
 				btnOK.Text = "Ausführen";
 				btnClose.Text = "Abbrechen";				
 				mMsgText = "Die Sicherung der OpenTime-Datenbank wurde erfolgreich abgeschlossen.";
-				mMsgErrText = string.Format("Die angegebene Datei konnte nicht erstellt(ersetzt) werden.", txtFile.Text)+"\r\n"+"Bitte überprüfen Sie, ob die Bezeichnung richtig ist.";
+				mMsgErrText = "Die angegebene Datei konnte nicht erstellt(ersetzt) werden."+"\r\n"+"Bitte überprüfen Sie, ob die Bezeichnung richtig ist.";
 				mErrText = "nicht gefunden";
 				
 			}

@@ -84,7 +84,6 @@ namespace LorveVan
 
 		private void Localize()
 		{
-			Language l = se.Language;	
 			lblCaption.Text = "";
 			lblDescription.Text = "";
 			btnBack.Text = "< Zurück";

@@ -166,8 +166,7 @@ namespace LorveVan
 
 		private void Localize()
 		{
-			Language Language = this.se.Language;
-			switch (Language)
+			switch (this.se.Language)
 			{
 				case Language.English:
 					this.lblCaption.Text = "Select Database";
@@ -209,14 +208,12 @@ namespace LorveVan
 			}
 			else
 			{
-				strFileName = ((TextBox)control).Text.Trim();
+				strFileName = control.Text.Trim();
 				if (strFileName == "")
 					strFileName = Application.StartupPath + "\\OpenTime.mdb";
 			}
 
-			Language Language = this.se.Language;
-			var _switch = Language;
-			if (_switch == Language.English)
+			if (this.se.Language == Language.English)
 			{
 				strMsg = "The connection data for OpenTime have been changed.";
 				strCaption = "Not found";
@@ -254,8 +251,7 @@ namespace LorveVan
 			}
 			else
 			{
-				Language Language2 = this.se.Language;
-				if (Language2 == Language.English)
+				if (this.se.Language == Language.English)
 					strMsg = "The file '" + strFileName + "' is not found." + "\r\nPlease check the file name.";
 				else
 					strMsg = "Die Datei '" + strFileName + "' konnte nicht gefunden werden." + "\r\nBitte überprüfen Sie, ob der Dateiname richtig ist.";

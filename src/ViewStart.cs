@@ -215,8 +215,7 @@ namespace LorveVan
 
 		private void Localize()
 		{
-			Language Language = this.se.Language;
-			switch (Language)
+			switch (this.se.Language)
 			{
 				case Language.English:
 					this.lblCaption.Text = Application.ProductName;
