@@ -71,50 +71,50 @@ namespace LorveVan {
 		}
 
 		internal string Decrypt(string sValue) {
-			byte a;
-			byte b;
-			string c;
+			byte bKey;
+			byte bCrypted;
+			string sResult;
 			int i;
 			ASCIIEncoding asciiEncoding;
 			byte [] 	byteArr;
 
-			a = 1;
-			c = "";
+			bKey = 1;
+			sResult = "";
 			// Instantiate an ASCII encoding object.
 			asciiEncoding = new ASCIIEncoding();
 			for (i = 0; i < sValue.Length; i = i + 3) {
-				b = byte.Parse(sValue.Substring(i, 3));
-				byteArr = new byte[1] { (byte) (b ^ a) };
-				c = c + asciiEncoding.GetString(byteArr);
-				a = (byte) (b ^ a ^ (sValue.Length / 3));
+				bCrypted = byte.Parse(sValue.Substring(i, 3));
+				byteArr = new byte[1] { (byte) (bCrypted ^ bKey) };
+				sResult = sResult + asciiEncoding.GetString(byteArr);
+				bKey = (byte) (bCrypted ^ bKey ^ (sValue.Length / 3));
 			}
-			return c;
+			return sResult;
 		}
 		public static string Encrypt(string sValue) {
-			byte 	a;
-			string 	b;
-			byte 	c;
+			byte 	bKey;
+			string 	sResult;
+			byte 	bCrypted;
 			byte [] byteArr = new byte[] {};
-			string	d;
+			string	sDigits;
 			int 	i;
 			ASCIIEncoding asciiEncoding;
 
-			a = 1;
-			b = "";
+			bKey = 1;
+			sResult = "";
 			// Instantiate an ASCII encoding object.
 			asciiEncoding = new ASCIIEncoding();
 			for (i = 0; i < sValue.Length; i++) {
 				// Compile byte array containing ASCII characters.
 				byteArr = asciiEncoding.GetBytes(sValue.Substring(i, 1));
 				// Calculate check value.
-				c = byteArr[0];
-				c ^= a;
+				bCrypted = byteArr[0];
+				bCrypted ^= bKey;
 				// Build new crypted string.
-				d = "00" + c.ToString();
-				b += d.Substring(d.Length - 3, 3);
-				a = (byte) (byteArr[0] ^ sValue.Length);
+				sDigits = "00" + bCrypted.ToString();
+				sResult += sDigits.Substring(sDigits.Length - 3, 3);
+				bKey = (byte) (byteArr[0] ^ sValue.Length);
 			}
-			return b;
+			return sResult;
 		}
 
 		public string GetProfileSetting(string section, string key) {
